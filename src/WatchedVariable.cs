@@ -8,7 +8,7 @@
 namespace SimulationNotifier;
 
 using System.Text.Json.Serialization;
-using Obvozo.Fundamental;
+using Schmidt.Fundamental;
 using SimulationNotifier.Config;
 using SimulationNotifier.Sim;
 

@@ -6,8 +6,8 @@
  * writes back into SelectedItems and refreshes the text. Escape closes the popup, Space toggles
  * the focused row and a letter key jumps to the first item starting with it.
  */
-using Obvozo.Fundamental;
-using Obvozo.Fundamental.Collections;
+using Schmidt.Fundamental;
+using Schmidt.Fundamental.Collections;
 using System;
 using System.Collections;
 using System.Collections.Generic;

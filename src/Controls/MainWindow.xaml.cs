@@ -2,7 +2,8 @@
  * Main window that persists its placement between runs and carries the simulator connection's
  * window messages. Once the native handle exists it is handed to the connection and a message hook
  * is installed, so simulator traffic is processed on the UI thread. A top-right button opens a
- * right-aligned menu, and double-clicking either read-only text box copies its text.
+ * right-aligned menu with the settings and the update check, and double-clicking either read-only
+ * text box copies its text.
  */
 using SimulationNotifier.Config;
 using SimulationNotifier.Sim;
@@ -97,6 +98,18 @@ namespace SimulationNotifier.Controls
 			}
 			// bHandled stays false, so all messages still reach the window's default handling.
 			return IntPtr.Zero;
+		}
+
+		private void MenuItem_Settings_Click(object sender, RoutedEventArgs e)
+		{
+			SettingsWindow settingsWindow = new() { Owner = App.ActiveWindow, DataContext = DataContext };
+			App.UpdateActiveWindow(settingsWindow);
+			settingsWindow.ShowDialog();
+		}
+
+		private void MenuItem_CheckForUpdates_Click(object sender, RoutedEventArgs e)
+		{
+			App.UpdateManager.StartCheckForUpdates(false);
 		}
 
 		private void TextBox_TextToClipboard_MouseDoubleClick(object sender, MouseButtonEventArgs e)

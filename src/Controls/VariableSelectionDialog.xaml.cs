@@ -10,7 +10,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using Obvozo.Fundamental.Wpf;
+using Schmidt.Fundamental.Wpf;
 
 namespace SimulationNotifier.Controls;
 

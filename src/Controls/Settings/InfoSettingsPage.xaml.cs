@@ -3,8 +3,8 @@
  * message in when the software information text is clicked, and copies the device id to the
  * clipboard.
  */
-using Obvozo.Fundamental;
-using Obvozo.Fundamental.Wpf;
+using Schmidt.Fundamental;
+using Schmidt.Fundamental.Wpf;
 using System;
 using System.Diagnostics;
 using System.IO;
