@@ -129,7 +129,7 @@ public class DistanceMonitor : BindingBase
 
     public DistanceMonitor(ILoggerFactory loggerFactory, ISetMatch setMatch)
     {
-        logger = loggerFactory.CreateLogger<FlightTimeMonitor>();
+        logger = loggerFactory.CreateLogger<DistanceMonitor>();
         this.setMatch = setMatch;
         
         // Position must exist before the sim handlers below run, since they write into it without

@@ -170,7 +170,9 @@ public class DummySimConnect : IDisposable
     private void DoWork()
     {
         // Items run back to back while any are queued; the loop sleeps 100 ms only when the queue
-        // is empty, so a new request may wait that long.
+        // is empty, so a new request may wait that long. It waits once before the first item, so
+        // the caller can subscribe to the open event that the constructor queued.
+        Task.Delay(100).Wait();
         while (run)
         {
             if (workQueue.TryDequeue(out var workItem))
