@@ -199,7 +199,7 @@ public class SimConnection : ISimConnectionWindowHandler
         }
 
         var isString = definition.SimType == SimType.String256;
-        simConnect!.AddToDataDefinition((HandlerId)id, definition.Name, definition.Unit, isString ? SIMCONNECT_DATATYPE.STRING256 : SIMCONNECT_DATATYPE.FLOAT64, 0, SimConnect.SIMCONNECT_UNUSED);
+        simConnect!.AddToDataDefinition((HandlerId)id, definition.Name, definition.Unit!, isString ? SIMCONNECT_DATATYPE.STRING256 : SIMCONNECT_DATATYPE.FLOAT64, 0, SimConnect.SIMCONNECT_UNUSED);
         if (isString)
         {
             simConnect.RegisterDataDefineStruct<StringStruct>((HandlerId)id);
