@@ -76,7 +76,7 @@ namespace SimulationNotifier.Controls
 
 		private HwndSource? GetHWinSource()
 		{
-			return (PresentationSource.FromVisual(this) as HwndSource)!;
+			return PresentationSource.FromVisual(this) as HwndSource;
 		}
 
 		protected override void OnSourceInitialized(EventArgs e)

@@ -46,15 +46,15 @@ public partial class VariableSelectionDialog : Wpf.Ui.Controls.FluentWindow, INo
 	private VariableSelectionDialog(VariablesContainer availableVariables) {
 		this.InitializeComponent();
 
-		var tmp = availableVariables.Categories.SelectMany(cat =>
+		var variableEntries = availableVariables.Categories.SelectMany(cat =>
 			cat.Vehicles.SelectMany(veh =>
-				veh.Variables.Select(@var =>
-					new VariableEntry(cat.Title, veh.Title, @var))
+				veh.Variables.Select(variable =>
+					new VariableEntry(cat.Title, veh.Title, variable))
 				))
 			;
 		// Groups by vehicle title across all categories, so two categories that both list the same
 		// vehicle title yield one group holding both sets of entries, in the order met.
-		VehicleVariableEntries = [.. tmp.GroupBy(ve => ve.Vehicle).Select(kvp => new VehicleVariableEntry(kvp.Key, [.. kvp]))];
+		VehicleVariableEntries = [.. variableEntries.GroupBy(ve => ve.Vehicle).Select(group => new VehicleVariableEntry(group.Key, [.. group]))];
 		// Null when the remembered vehicle is not among the current variables.
 		SelectedVehicleVariableEntry = VehicleVariableEntries.FirstOrDefault(v => v.Vehicle == Config.LocalSettings.Default.VariableSelectionSelectedVehicle);
 

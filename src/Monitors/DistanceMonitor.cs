@@ -161,7 +161,7 @@ public class DistanceMonitor : BindingBase
         {
             // The request runs off the calling thread, and ConfigureAwait(true) returns to the
             // captured context before Destination and DestinationName are assigned.
-            var responseContent = await Task.Run(() => Http.AbsoluteHttpGetRequest(SimBriefApiUrl + LocalSettings.Default.SimBriefId, 5000)).ConfigureAwait(true);
+            var responseContent = await Task.Run(() => Http.AbsoluteHttpGetRequest(SimBriefApiUrl + LocalSettings.Default.SimBriefId)).ConfigureAwait(true);
             
             using var stream = responseContent.CreateStream();
             var doc = XDocument.Load(stream);
